@@ -1,0 +1,813 @@
+internal partial class Module1 {
+    /// <summary>
+    /// Rebuilds strArr to match the native string array. A null strArr gets a new array, otherwise
+    /// Array.Resize swaps in an array of the new length. Each element is a new managed string, so
+    /// later changes to the native array do not reach it.
+    /// </summary>
+    internal static unsafe void cc(
+        CWszArray* wszArr,
+        ref string[] strArr)
+    {
+        int index;
+        // The count comes from the first 32-bit field of the native array. A count of zero leaves
+        // an empty managed array.
+        int length = cs(wszArr);
+        if (strArr == null)
+        {
+            strArr = new string[length];
+        }
+        else
+        {
+            System.Array.Resize<string>(ref strArr, length);
+        }
+        if (strArr != null)
+        {
+            index = 0;
+            if (0 < length)
+            {
+                do
+                {
+                    strArr[index] = new string(go(wszArr, index));
+                    index = index + 1;
+                } while (index < length);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Copies a native 16-bit array into ma. A null ma gets a new array, and an existing one is
+    /// resized to exactly the native length.
+    /// </summary>
+    internal static unsafe void cg(
+        CInt16Array* a,
+        ref short[] ma)
+    {
+        int index;
+        int length = cw(a);
+        if (ma == null)
+        {
+            ma = new short[length];
+        }
+        else
+        {
+            System.Array.Resize<short>(ref ma, length);
+        }
+        if (ma != null)
+        {
+            index = 0;
+            if (0 < length)
+            {
+                do
+                {
+                    ref short item = ref ma[index];
+                    item = gh(a, index);
+                    index = index + 1;
+                } while (index < length);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Runs gg on the native array, then passes each managed value to gi in index order. ma must
+    /// not be null because its Length is read.
+    /// </summary>
+    internal static unsafe void ch(
+        CInt16Array* a,
+        short[] ma)
+    {
+        gg(a);
+        int index = 0;
+        if (0 < ma.Length)
+        {
+            do
+            {
+                gi(a, ma[index]);
+                index = index + 1;
+            } while (index < ma.Length);
+        }
+    }
+
+    /// <summary>
+    /// Same copy as cg, for 32-bit values.
+    /// </summary>
+    internal static unsafe void ci(
+        CInt32Array* a,
+        ref int[] ma)
+    {
+        int index;
+        int length = da(a);
+        if (ma == null)
+        {
+            ma = new int[length];
+        }
+        else
+        {
+            System.Array.Resize<int>(ref ma, length);
+        }
+        if (ma != null)
+        {
+            index = 0;
+            if (0 < length)
+            {
+                do
+                {
+                    ref int item = ref ma[index];
+                    item = ge(a, index);
+                    index = index + 1;
+                } while (index < length);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Same order as ch: gd first, then one gf call per element.
+    /// </summary>
+    internal static unsafe void cj(
+        CInt32Array* a,
+        int[] ma)
+    {
+        gd(a);
+        int index = 0;
+        if (0 < ma.Length)
+        {
+            do
+            {
+                gf(a, ma[index]);
+                index = index + 1;
+            } while (index < ma.Length);
+        }
+    }
+
+    /// <summary>
+    /// Same copy as cg, for float values.
+    /// </summary>
+    internal static unsafe void ck(
+        CFloatArray* a,
+        ref float[] ma)
+    {
+        int index;
+        int length = db(a);
+        if (ma == null)
+        {
+            ma = new float[length];
+        }
+        else
+        {
+            System.Array.Resize<float>(ref ma, length);
+        }
+        if (ma != null)
+        {
+            index = 0;
+            if (0 < length)
+            {
+                do
+                {
+                    ref float item = ref ma[index];
+                    item = gb(a, index);
+                    index = index + 1;
+                } while (index < length);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Same order as ch: ga first, then one gc call per element.
+    /// </summary>
+    internal static unsafe void cl(
+        CFloatArray* a,
+        float[] ma)
+    {
+        ga(a);
+        int index = 0;
+        if (0 < ma.Length)
+        {
+            do
+            {
+                gc(a, ma[index]);
+                index = index + 1;
+            } while (index < ma.Length);
+        }
+    }
+
+    /// <summary>
+    /// Same copy as cg, for double values.
+    /// </summary>
+    internal static unsafe void cm(
+        CDoubleArray* a,
+        ref double[] ma)
+    {
+        int index;
+        int length = dc(a);
+        if (ma == null)
+        {
+            ma = new double[length];
+        }
+        else
+        {
+            System.Array.Resize<double>(ref ma, length);
+        }
+        if (ma != null)
+        {
+            index = 0;
+            if (0 < length)
+            {
+                do
+                {
+                    ref double item = ref ma[index];
+                    item = fy(a, index);
+                    index = index + 1;
+                } while (index < length);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Same order as ch: fx first, then one fz call per element.
+    /// </summary>
+    internal static unsafe void co(
+        CDoubleArray* a,
+        double[] ma)
+    {
+        fx(a);
+        int index = 0;
+        if (0 < ma.Length)
+        {
+            do
+            {
+                fz(a, ma[index]);
+                index = index + 1;
+            } while (index < ma.Length);
+        }
+    }
+
+    /// <summary>
+    /// The native array types keep their element count as a 32-bit int at offset 0. These readers
+    /// depend on that layout.
+    /// </summary>
+    internal static unsafe int cs(
+        CWszArray* a)
+    {
+        return *(int*)a;
+    }
+
+    /// <summary>
+    /// Reads the first pointer-sized field of the buffer as its data pointer.
+    /// </summary>
+    internal static unsafe byte* ct(
+        CByteBuffer* a)
+    {
+        return *(byte**)a;
+    }
+
+    internal static unsafe int cw(
+        CInt16Array* a)
+    {
+        return *(int*)a;
+    }
+
+    internal static unsafe int da(
+        CInt32Array* a)
+    {
+        return *(int*)a;
+    }
+
+    internal static unsafe int db(
+        CFloatArray* a)
+    {
+        return *(int*)a;
+    }
+
+    internal static unsafe int dc(
+        CDoubleArray* a)
+    {
+        return *(int*)a;
+    }
+
+    /// <summary>
+    /// Appends id, treating a null array as empty. For example, [4, 7] with id 9 becomes [4, 7, 9].
+    /// Every call allocates and copies the whole array.
+    /// </summary>
+    internal static void df(
+        ref int[] idArr,
+        int id)
+    {
+        if (idArr == null)
+        {
+            idArr = new int[0];
+        }
+        int[] localArray;
+        int localInt = idArr.Length;
+        System.Array.Resize<int>(ref idArr, localInt + 1);
+        localArray = idArr;
+        if (localArray != null)
+        {
+            localArray[localInt] = id;
+        }
+    }
+
+    internal static unsafe void dg(
+        CQmrSolid* sNat,
+        ref Qmodel.CSolid sMg)
+    {
+        sMg.setId(sv(sNat));
+        // The type id is narrowed to sbyte, so native values outside -128..127 wrap.
+        sMg.setTypeId((sbyte)(int)sw(sNat));
+        sMg.setMaterialId(te(sNat));
+        sMg.setTopMaterialId(tf(sNat));
+        sMg.setBottomMaterialId(tg(sNat));
+        sMg.setPathId(tb(sNat));
+        sMg.setIsVoidCutter(sx(sNat));
+        // This check reads sMg after the setters above, so it sees the values just set. A solid
+        // that is neither type gets no parameter value.
+        if (sMg.isExtrusion)
+        {
+            sMg.setParameterValue(tc(sNat));
+        }
+        else if (sMg.isRevolve)
+        {
+            sMg.setParameterValue(td(sNat));
+        }
+        // Profile and cutter ids are added to whatever sMg already holds; nothing is cleared
+        // first. The loop condition re-reads the native count on every pass.
+        int index;
+        CInt32Array* profArr;
+        CInt32Array* profArrNat = sy(sNat);
+        index = 0;
+        if (0 < da(profArrNat))
+        {
+            do
+            {
+                sMg.addProfileId(ge(profArrNat, index));
+                index = index + 1;
+            } while (index < da(profArrNat));
+        }
+        profArr = ta(sNat);
+        index = 0;
+        if (0 < da(profArr))
+        {
+            do
+            {
+                sMg.addCutterId(ge(profArr, index));
+                index = index + 1;
+            } while (index < da(profArr));
+        }
+    }
+
+    /// <summary>
+    /// True when no loader reason is recorded (uint.MaxValue). Otherwise true only when the reason
+    /// is neither process attach (1) nor process detach (0).
+    /// </summary>
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static bool dk()
+    {
+        int localBool1;
+        if (__native_dllmain_reason == uint.MaxValue)
+        {
+            localBool1 = 0;
+        }
+        else
+        {
+            localBool1 = 1;
+        }
+        if ((byte)localBool1 == 0)
+        {
+            return true;
+        }
+        int localBool2;
+        if ((byte)(__native_dllmain_reason == 1u ? 1 : 0) == 0 && (byte)(__native_dllmain_reason == 0u ? 1 : 0) == 0)
+        {
+            localBool2 = 1;
+        }
+        else
+        {
+            localBool2 = 0;
+        }
+        return (byte)localBool2 != 0;
+    }
+
+    /// <summary>
+    /// Always throws, carrying both the original load failure and the failure that followed during
+    /// cleanup.
+    /// </summary>
+    internal static void dl(
+        System.Exception innerException,
+        System.Exception nestedException)
+    {
+        throw new d.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+    }
+
+    internal static void dn(
+        string errorMessage)
+    {
+        throw new d.ModuleLoadException(errorMessage);
+    }
+
+    internal static void dn(
+        string errorMessage,
+        System.Exception innerException)
+    {
+        throw new d.ModuleLoadException(errorMessage, innerException);
+    }
+
+    internal static void dp(
+        System.EventHandler handler)
+    {
+        d.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+    }
+
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe int dt(
+        void* cookie)
+    {
+        System.GC.KeepAlive((object)int.MaxValue);
+        return 0;
+    }
+
+    [System.Security.SecuritySafeCritical]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static bool dw()
+    {
+        int localBool;
+        if (du() && !be || dv() && !bh && __native_startup_state == __enative_startup_state.__uninitialized)
+        {
+            localBool = 1;
+        }
+        else
+        {
+            localBool = 0;
+        }
+        return (byte)localBool != 0;
+    }
+
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static bool ea()
+    {
+        return bg;
+    }
+
+    internal static void ec()
+    {
+        bc = 0;
+    }
+
+    internal static void ed()
+    {
+        ba = 0;
+    }
+
+    internal static void ee()
+    {
+        aq = false;
+    }
+
+    internal static void ef()
+    {
+        ao = d.Progress.State.Uninitialized;
+    }
+
+    internal static void eg()
+    {
+        ax = d.Progress.State.Uninitialized;
+    }
+
+    internal static void eh()
+    {
+        bf = d.Progress.State.Uninitialized;
+    }
+
+    internal static void ei()
+    {
+        au = d.Progress.State.Uninitialized;
+    }
+
+    [System.Security.SecurityCritical]
+    internal static unsafe void ek(
+        d.LanguageSupport* a)
+    {
+        // The message is stored before eb runs. If eb throws, ex's catch reads this text back
+        // through fb.
+        fa((u*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        eb();
+    }
+
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe void eo(
+        d.LanguageSupport* a)
+    {
+        fa((u*)a, "The C++ module failed to load during registration for the unload events.\n");
+        // et is registered to run when the module is unloaded.
+        dp(new System.EventHandler(et));
+    }
+
+    [System.Security.SecurityCritical]
+    internal static void eq()
+    {
+        _app_exit_callback();
+    }
+
+    [System.Security.SecurityCritical]
+    internal static unsafe int er(
+        void* value)
+    {
+        _exit_callback();
+        be = false;
+        // _cexit and the startup-state reset run only when bl is set, and bl is cleared
+        // afterwards, so they run at most once per set.
+        if (bl)
+        {
+            _cexit();
+            __native_startup_state = __enative_startup_state.__uninitialized;
+            bl = false;
+        }
+        bh = false;
+        return 0;
+    }
+
+    [System.Security.SecurityCritical]
+    [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
+    [System.Runtime.ConstrainedExecution.PrePrepareMethod]
+    internal static void et(
+        object source,
+        System.EventArgs arguments)
+    {
+        // The exchange lets only the first caller through while ba is 0. Repeated unload events
+        // therefore do not run eq twice; ed clears ba again.
+        if (bc != 0 && System.Threading.Interlocked.Exchange(ref ba, 1) == 0)
+        {
+            // eq always runs, but es runs only for the caller that takes bi to zero.
+            bool localBool = System.Threading.Interlocked.Decrement(ref bi) == 0;
+            eq();
+            if ((byte)(localBool ? 1 : 0) != 0)
+            {
+                es();
+            }
+        }
+    }
+
+    [System.Security.SecurityCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
+    internal static unsafe void eu(
+        d.LanguageSupport* a,
+        System.Exception innerException)
+    {
+        // Any exception thrown during cleanup is passed to dl with the original load exception,
+        // and dl always throws.
+        try
+        {
+            bool localBool = (byte)(System.Threading.Interlocked.Decrement(ref bi) == 0 ? 1 : 0) != 0;
+            eq();
+            if (localBool)
+            {
+                es();
+            }
+        }
+        catch (System.Exception nestedException)
+        {
+            dl(innerException, nestedException);
+        }
+        catch
+        {
+            dl(innerException, null);
+        }
+    }
+
+    [System.Security.SecurityCritical]
+    internal static unsafe d.LanguageSupport* ev(
+        d.LanguageSupport* a)
+    {
+        ey((u*)a);
+        return a;
+    }
+
+    [System.Security.SecurityCritical]
+    internal static unsafe void ew(
+        d.LanguageSupport* a)
+    {
+        ez((u*)a);
+    }
+
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
+    internal static unsafe void ex(
+        d.LanguageSupport* a)
+    {
+        bool localBool = false;
+        System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
+        try
+        {
+            fa((u*)a, "The C++ module failed to load.\n");
+            // The increment sits in a finally block. On .NET Framework a thread abort cannot
+            // interrupt it, so bi and localBool change together. The catch blocks undo the count
+            // only when it was actually taken.
+            System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
+            try
+            {
+            }
+            finally
+            {
+                System.Threading.Interlocked.Increment(ref bi);
+                localBool = true;
+            }
+            ep(a);
+        }
+        catch (System.Exception loadException)
+        {
+            if (localBool)
+            {
+                eu(a, loadException);
+            }
+            // dn always throws. The message is whichever one fa stored last, naming the step that
+            // failed.
+            dn(fb((u*)a), loadException);
+        }
+        catch
+        {
+            if (localBool)
+            {
+                eu(a, null);
+            }
+            dn(fb((u*)a), null);
+        }
+    }
+
+    [System.Security.SecuritySafeCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe u* ey(
+        u* a)
+    {
+        // The handle starts with a null target. Its value is kept in the first 8 bytes of a, where
+        // ez, fa and fb read it back.
+        System.IntPtr handle = (System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(null);
+        *(long*)a = (long)handle.ToPointer();
+        return a;
+    }
+
+    [System.Security.SecurityCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe void ez(
+        u* a)
+    {
+        System.IntPtr source = new System.IntPtr(*(long*)a);
+        System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)source;
+        // The slot is zeroed after Free so the freed handle value is not left in it.
+        gCHandle.Free();
+        *(long*)a = 0L;
+    }
+
+    [System.Security.SecurityCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe u* fa(
+        u* a,
+        string t)
+    {
+        System.IntPtr value = new System.IntPtr(*(long*)a);
+        System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)value;
+        gCHandle.Target = t;
+        return a;
+    }
+
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe string fb(
+        u* a)
+    {
+        System.IntPtr value = new System.IntPtr(*(long*)a);
+        System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)value;
+        return (string)gCHandle.Target;
+    }
+
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe System.ValueType fc()
+    {
+        if (bx != null)
+        {
+            System.IntPtr source = new System.IntPtr(bx);
+            return (System.ValueType)System.Runtime.InteropServices.GCHandle.FromIntPtr(source);
+        }
+        return null;
+    }
+
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe void fd(
+        object obj)
+    {
+        bx = null;
+        fe(obj);
+    }
+
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecuritySafeCritical]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static bool fh()
+    {
+        int localBool;
+        if (ff() == null)
+        {
+            localBool = 0;
+        }
+        else
+        {
+            localBool = 1;
+        }
+        return (byte)localBool != 0;
+    }
+
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static void fi()
+    {
+        // On the first use, or after the object is gone, a new object is installed and the count
+        // restarts at 0 before the increment.
+        if (!fh())
+        {
+            fd(new object());
+            bw = 0;
+        }
+        bw = bw + 1;
+    }
+
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static void fj()
+    {
+        // fi and fj must be called in pairs. fg runs when the count returns to zero.
+        bw = bw + -1;
+        if (bw == 0)
+        {
+            fg();
+        }
+    }
+
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static bool fk()
+    {
+        fi();
+        return fh();
+    }
+
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static void fl()
+    {
+        fj();
+    }
+
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe int _initatexit_m()
+    {
+        bool yes = true;
+        int num = 0;
+        if (fk() == yes)
+        {
+            // 256 bytes hold 32 8-byte function pointers, hence capacity 32. Begin equal to end
+            // means the list is empty. The stored pointer is encoded, so it must be decoded before
+            // use.
+            System.IntPtr hGlobal = System.Runtime.InteropServices.Marshal.AllocHGlobal(256);
+            bu = (delegate*<void>*)EncodePointer(hGlobal.ToPointer());
+            bv = bu;
+            bt = 32ul;
+            num = 1;
+        }
+        // Returns 1 only when fk succeeded. _initatexit_app_domain below returns 1 either way.
+        return num;
+    }
+
+    [System.Security.SecurityCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe int _initatexit_app_domain()
+    {
+        bool yes = true;
+        if (fk() == yes)
+        {
+            System.IntPtr hGlobal = System.Runtime.InteropServices.Marshal.AllocHGlobal(256);
+            __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(hGlobal.ToPointer());
+            __onexitend_app_domain = __onexitbegin_app_domain;
+            __exit_list_size_app_domain = 32ul;
+        }
+        return 1;
+    }
+
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static System.ModuleHandle fm()
+    {
+        return typeof(d.ThisModule).Module.ModuleHandle;
+    }
+
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe delegate*<void*> fn(
+        delegate*<void*> methodToken)
+    {
+        // The pointer value is used as a metadata token, and only its low 32 bits are kept. The
+        // result is the resolved method's native entry point.
+        System.IntPtr functionPointer = fm().ResolveMethodHandle((int)(nint)methodToken).GetFunctionPointer();
+        return (delegate*<void*>)functionPointer.ToPointer();
+    }
+}
