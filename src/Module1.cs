@@ -27,7 +27,7 @@ internal partial class Module1 {
             {
                 do
                 {
-                    strArr[index] = new string(go(wszArr, index));
+                    strArr[index] = new string(WszArrayAt(wszArr, index));
                     index = index + 1;
                 } while (index < length);
             }
@@ -60,7 +60,7 @@ internal partial class Module1 {
                 do
                 {
                     ref short item = ref ma[index];
-                    item = gh(a, index);
+                    item = Int16ArrayAt(a, index);
                     index = index + 1;
                 } while (index < length);
             }
@@ -68,20 +68,20 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Runs gg on the native array, then passes each managed value to gi in index order. ma must
-    /// not be null because its Length is read.
+    /// Runs Int16ArrayClear on the native array, then passes each managed value to Int16ArrayAppend
+    /// in index order. ma must not be null because its Length is read.
     /// </summary>
     internal static unsafe void ch(
         CInt16Array* a,
         short[] ma)
     {
-        gg(a);
+        Int16ArrayClear(a);
         int index = 0;
         if (0 < ma.Length)
         {
             do
             {
-                gi(a, ma[index]);
+                Int16ArrayAppend(a, ma[index]);
                 index = index + 1;
             } while (index < ma.Length);
         }
@@ -112,7 +112,7 @@ internal partial class Module1 {
                 do
                 {
                     ref int item = ref ma[index];
-                    item = ge(a, index);
+                    item = Int32ArrayAt(a, index);
                     index = index + 1;
                 } while (index < length);
             }
@@ -120,19 +120,19 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same order as ch: gd first, then one gf call per element.
+    /// Same order as ch: Int32ArrayClear first, then one Int32ArrayAppend call per element.
     /// </summary>
     internal static unsafe void cj(
         CInt32Array* a,
         int[] ma)
     {
-        gd(a);
+        Int32ArrayClear(a);
         int index = 0;
         if (0 < ma.Length)
         {
             do
             {
-                gf(a, ma[index]);
+                Int32ArrayAppend(a, ma[index]);
                 index = index + 1;
             } while (index < ma.Length);
         }
@@ -163,7 +163,7 @@ internal partial class Module1 {
                 do
                 {
                     ref float item = ref ma[index];
-                    item = gb(a, index);
+                    item = FloatArrayAt(a, index);
                     index = index + 1;
                 } while (index < length);
             }
@@ -171,19 +171,19 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same order as ch: ga first, then one gc call per element.
+    /// Same order as ch: FloatArrayClear first, then one FloatArrayAppend call per element.
     /// </summary>
     internal static unsafe void cl(
         CFloatArray* a,
         float[] ma)
     {
-        ga(a);
+        FloatArrayClear(a);
         int index = 0;
         if (0 < ma.Length)
         {
             do
             {
-                gc(a, ma[index]);
+                FloatArrayAppend(a, ma[index]);
                 index = index + 1;
             } while (index < ma.Length);
         }
@@ -214,7 +214,7 @@ internal partial class Module1 {
                 do
                 {
                     ref double item = ref ma[index];
-                    item = fy(a, index);
+                    item = DoubleArrayAt(a, index);
                     index = index + 1;
                 } while (index < length);
             }
@@ -222,19 +222,19 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same order as ch: fx first, then one fz call per element.
+    /// Same order as ch: DoubleArrayClear first, then one DoubleArrayAppend call per element.
     /// </summary>
     internal static unsafe void co(
         CDoubleArray* a,
         double[] ma)
     {
-        fx(a);
+        DoubleArrayClear(a);
         int index = 0;
         if (0 < ma.Length)
         {
             do
             {
-                fz(a, ma[index]);
+                DoubleArrayAppend(a, ma[index]);
                 index = index + 1;
             } while (index < ma.Length);
         }
@@ -309,45 +309,45 @@ internal partial class Module1 {
         CQmrSolid* sNat,
         ref Qmodel.CSolid sMg)
     {
-        sMg.setId(sv(sNat));
+        sMg.setId(SolidId(sNat));
         // The type id is narrowed to sbyte, so native values outside -128..127 wrap.
-        sMg.setTypeId((sbyte)(int)sw(sNat));
-        sMg.setMaterialId(te(sNat));
-        sMg.setTopMaterialId(tf(sNat));
-        sMg.setBottomMaterialId(tg(sNat));
-        sMg.setPathId(tb(sNat));
-        sMg.setIsVoidCutter(sx(sNat));
+        sMg.setTypeId((sbyte)(int)SolidTypeId(sNat));
+        sMg.setMaterialId(SolidMaterialId(sNat));
+        sMg.setTopMaterialId(SolidTopMaterialId(sNat));
+        sMg.setBottomMaterialId(SolidBottomMaterialId(sNat));
+        sMg.setPathId(SolidPathId(sNat));
+        sMg.setIsVoidCutter(SolidIsVoidCutter(sNat));
         // This check reads sMg after the setters above, so it sees the values just set. A solid
         // that is neither type gets no parameter value.
         if (sMg.isExtrusion)
         {
-            sMg.setParameterValue(tc(sNat));
+            sMg.setParameterValue(SolidExtrusionDepth(sNat));
         }
         else if (sMg.isRevolve)
         {
-            sMg.setParameterValue(td(sNat));
+            sMg.setParameterValue(SolidRevolveAngle(sNat));
         }
         // Profile and cutter ids are added to whatever sMg already holds; nothing is cleared
         // first. The loop condition re-reads the native count on every pass.
         int index;
         CInt32Array* profArr;
-        CInt32Array* profArrNat = sy(sNat);
+        CInt32Array* profArrNat = SolidProfileIds(sNat);
         index = 0;
         if (0 < da(profArrNat))
         {
             do
             {
-                sMg.addProfileId(ge(profArrNat, index));
+                sMg.addProfileId(Int32ArrayAt(profArrNat, index));
                 index = index + 1;
             } while (index < da(profArrNat));
         }
-        profArr = ta(sNat);
+        profArr = SolidCutterIds(sNat);
         index = 0;
         if (0 < da(profArr))
         {
             do
             {
-                sMg.addCutterId(ge(profArr, index));
+                sMg.addCutterId(Int32ArrayAt(profArr, index));
                 index = index + 1;
             } while (index < da(profArr));
         }

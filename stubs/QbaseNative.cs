@@ -73,7 +73,7 @@ internal struct CQmrSolid
 }
 
 internal partial class Module1 {
-    internal static unsafe CQbAttributeInfo* li(
+    internal static unsafe CQbAttributeInfo* AttributeInfoInit(
         CQbAttributeInfo* p)
     {
         p->count = 0;
@@ -81,57 +81,57 @@ internal partial class Module1 {
         return p;
     }
 
-    internal static unsafe void lj(
+    internal static unsafe void AttributeInfoRelease(
         CQbAttributeInfo* p)
     {
-        li(p);
+        AttributeInfoInit(p);
     }
 
-    internal static unsafe void lk(
+    internal static unsafe void AttributeInfoReset(
         CQbAttributeInfo* p)
     {
         p->position = 0;
     }
 
-    internal static unsafe int ll(
+    internal static unsafe int AttributeInfoCount(
         CQbAttributeInfo* p)
     {
         return p->count;
     }
 
-    internal static unsafe CQbRec* hl(
+    internal static unsafe CQbRec* RecInit(
         CQbRec* p)
     {
         p->data = 0L;
         return p;
     }
 
-    internal static unsafe void hm(
+    internal static unsafe void RecRelease(
         CQbRec* p)
     {
-        hl(p);
+        RecInit(p);
     }
 
-    internal static unsafe void hn(
+    internal static unsafe void RecReset(
         CQbRec* p)
     {
-        hl(p);
+        RecInit(p);
     }
 
-    internal static unsafe bool ho(
+    internal static unsafe bool RecDataOk(
         CQbRec* p)
     {
         return p->data != 0L;
     }
 
-    internal static unsafe bool hp(
+    internal static unsafe bool RecIsEqualTo(
         CQbRec* p,
         CQbRec* other)
     {
         return other != null && other->data == p->data;
     }
 
-    internal static unsafe bool hq(
+    internal static unsafe bool RecCopyFrom(
         CQbRec* p,
         CQbRec* other)
     {
@@ -143,94 +143,94 @@ internal partial class Module1 {
         return true;
     }
 
-    internal static unsafe short gh(
+    internal static unsafe short Int16ArrayAt(
         CInt16Array* a,
         int index)
     {
         return a->items[index];
     }
 
-    internal static unsafe void gg(
+    internal static unsafe void Int16ArrayClear(
         CInt16Array* a)
     {
-        _clear_items(&a->count, &a->items);
+        ClearItems(&a->count, &a->items);
     }
 
-    internal static unsafe void gi(
+    internal static unsafe void Int16ArrayAppend(
         CInt16Array* a,
         short value)
     {
-        _append_item(&a->count, &a->items, value);
+        AppendItem(&a->count, &a->items, value);
     }
 
-    internal static unsafe int ge(
+    internal static unsafe int Int32ArrayAt(
         CInt32Array* a,
         int index)
     {
         return a->items[index];
     }
 
-    internal static unsafe void gd(
+    internal static unsafe void Int32ArrayClear(
         CInt32Array* a)
     {
-        _clear_items(&a->count, &a->items);
+        ClearItems(&a->count, &a->items);
     }
 
-    internal static unsafe void gf(
+    internal static unsafe void Int32ArrayAppend(
         CInt32Array* a,
         int value)
     {
-        _append_item(&a->count, &a->items, value);
+        AppendItem(&a->count, &a->items, value);
     }
 
-    internal static unsafe float gb(
+    internal static unsafe float FloatArrayAt(
         CFloatArray* a,
         int index)
     {
         return a->items[index];
     }
 
-    internal static unsafe void ga(
+    internal static unsafe void FloatArrayClear(
         CFloatArray* a)
     {
-        _clear_items(&a->count, &a->items);
+        ClearItems(&a->count, &a->items);
     }
 
-    internal static unsafe void gc(
+    internal static unsafe void FloatArrayAppend(
         CFloatArray* a,
         float value)
     {
-        _append_item(&a->count, &a->items, value);
+        AppendItem(&a->count, &a->items, value);
     }
 
-    internal static unsafe double fy(
+    internal static unsafe double DoubleArrayAt(
         CDoubleArray* a,
         int index)
     {
         return a->items[index];
     }
 
-    internal static unsafe void fx(
+    internal static unsafe void DoubleArrayClear(
         CDoubleArray* a)
     {
-        _clear_items(&a->count, &a->items);
+        ClearItems(&a->count, &a->items);
     }
 
-    internal static unsafe void fz(
+    internal static unsafe void DoubleArrayAppend(
         CDoubleArray* a,
         double value)
     {
-        _append_item(&a->count, &a->items, value);
+        AppendItem(&a->count, &a->items, value);
     }
 
-    internal static unsafe char* go(
+    internal static unsafe char* WszArrayAt(
         CWszArray* a,
         int index)
     {
         return a->items[index];
     }
 
-    private static unsafe void _clear_items<T>(
+    private static unsafe void ClearItems<T>(
         int* count,
         T** items)
         where T : unmanaged
@@ -243,7 +243,7 @@ internal partial class Module1 {
     /// <summary>
     /// Grows the block by one item and stores value in it.
     /// </summary>
-    private static unsafe void _append_item<T>(
+    private static unsafe void AppendItem<T>(
         int* count,
         T** items,
         T value)
@@ -254,67 +254,67 @@ internal partial class Module1 {
         *count = *count + 1;
     }
 
-    internal static unsafe int sv(
+    internal static unsafe int SolidId(
         CQmrSolid* s)
     {
         return s->id;
     }
 
-    internal static unsafe int sw(
+    internal static unsafe int SolidTypeId(
         CQmrSolid* s)
     {
         return s->typeId;
     }
 
-    internal static unsafe int te(
+    internal static unsafe int SolidMaterialId(
         CQmrSolid* s)
     {
         return s->materialId;
     }
 
-    internal static unsafe int tf(
+    internal static unsafe int SolidTopMaterialId(
         CQmrSolid* s)
     {
         return s->topMaterialId;
     }
 
-    internal static unsafe int tg(
+    internal static unsafe int SolidBottomMaterialId(
         CQmrSolid* s)
     {
         return s->bottomMaterialId;
     }
 
-    internal static unsafe int tb(
+    internal static unsafe int SolidPathId(
         CQmrSolid* s)
     {
         return s->pathId;
     }
 
-    internal static unsafe bool sx(
+    internal static unsafe bool SolidIsVoidCutter(
         CQmrSolid* s)
     {
         return s->isVoidCutter;
     }
 
-    internal static unsafe double tc(
+    internal static unsafe double SolidExtrusionDepth(
         CQmrSolid* s)
     {
         return s->extrusionDepth;
     }
 
-    internal static unsafe double td(
+    internal static unsafe double SolidRevolveAngle(
         CQmrSolid* s)
     {
         return s->revolveAngle;
     }
 
-    internal static unsafe CInt32Array* sy(
+    internal static unsafe CInt32Array* SolidProfileIds(
         CQmrSolid* s)
     {
         return &s->profileIds;
     }
 
-    internal static unsafe CInt32Array* ta(
+    internal static unsafe CInt32Array* SolidCutterIds(
         CQmrSolid* s)
     {
         return &s->cutterIds;

@@ -14,8 +14,8 @@ namespace Qbase
             CQbAttributeInfo* localCQbAttributeInfo;
             CQbAttributeInfo* num;
             bool localBool;
-            // The block is 16 bytes. If li throws, the finally deletes the raw block because
-            // localBool is still false.
+            // The block is 16 bytes. If AttributeInfoInit throws, the finally deletes the raw block
+            // because localBool is still false.
             localCQbAttributeInfo = (CQbAttributeInfo*)Module1.@new(16ul);
             num = localCQbAttributeInfo;
             localBool = false;
@@ -23,7 +23,7 @@ namespace Qbase
             {
                 if (num != null)
                 {
-                    localCQbAttributeInfo = Module1.li(num);
+                    localCQbAttributeInfo = Module1.AttributeInfoInit(num);
                     localBool = true;
                 }
                 else
@@ -47,7 +47,7 @@ namespace Qbase
             CQbAttributeInfo* localCQbAttributeInfo = m_ai;
             if (localCQbAttributeInfo != null)
             {
-                Module1.lk(localCQbAttributeInfo);
+                Module1.AttributeInfoReset(localCQbAttributeInfo);
             }
         }
 
@@ -57,7 +57,7 @@ namespace Qbase
             int localInt;
             if (localCQbAttributeInfo != null)
             {
-                localInt = Module1.ll(localCQbAttributeInfo);
+                localInt = Module1.AttributeInfoCount(localCQbAttributeInfo);
             }
             else
             {
@@ -83,9 +83,9 @@ namespace Qbase
             if (localCQbAttributeInfo1 != null)
             {
                 localCQbAttributeInfo2 = localCQbAttributeInfo1;
-                // lj runs before the memory is released. m_ai is nulled so a second Dispose does
-                // nothing.
-                Module1.lj(localCQbAttributeInfo2);
+                // AttributeInfoRelease runs before the memory is released. m_ai is nulled so a
+                // second Dispose does nothing.
+                Module1.AttributeInfoRelease(localCQbAttributeInfo2);
                 Module1.delete((void*)localCQbAttributeInfo2);
                 m_ai = null;
             }
@@ -127,7 +127,7 @@ namespace Qbase
             {
                 if (num != null)
                 {
-                    localCQbRec = Module1.hl(num);
+                    localCQbRec = Module1.RecInit(num);
                     localBool = true;
                 }
                 else
@@ -151,7 +151,7 @@ namespace Qbase
             CQbRec* localCQbRec = m_r;
             if (localCQbRec != null)
             {
-                Module1.hn(localCQbRec);
+                Module1.RecReset(localCQbRec);
             }
         }
 
@@ -162,7 +162,7 @@ namespace Qbase
             CQbRec* localCQbRec = m_r;
             if (localCQbRec != null)
             {
-                localBool = Module1.ho(localCQbRec);
+                localBool = Module1.RecDataOk(localCQbRec);
             }
             else
             {
@@ -181,7 +181,7 @@ namespace Qbase
             if (localCQbRec != null && rec != null)
             {
                 CQbRec* localCQbRec2 = rec.m_r;
-                localBool = Module1.hp(localCQbRec, localCQbRec2);
+                localBool = Module1.RecIsEqualTo(localCQbRec, localCQbRec2);
             }
             else
             {
@@ -196,12 +196,12 @@ namespace Qbase
         {
             bool localBool;
             CQbRec* localCQbRec = m_r;
-            // Returns false without copying when either side is missing; otherwise it returns hq's
-            // result.
+            // Returns false without copying when either side is missing; otherwise it returns
+            // RecCopyFrom's result.
             if (localCQbRec != null && rec != null)
             {
                 CQbRec* localCQbRec2 = rec.m_r;
-                localBool = Module1.hq(localCQbRec, localCQbRec2);
+                localBool = Module1.RecCopyFrom(localCQbRec, localCQbRec2);
             }
             else
             {
@@ -226,9 +226,9 @@ namespace Qbase
             if (localCQbRec1 != null)
             {
                 localCQbRec2 = localCQbRec1;
-                // hm runs before the memory is released. m_r is nulled so a second Dispose does
-                // nothing.
-                Module1.hm(localCQbRec2);
+                // RecRelease runs before the memory is released. m_r is nulled so a second Dispose
+                // does nothing.
+                Module1.RecRelease(localCQbRec2);
                 Module1.delete((void*)localCQbRec2);
                 m_r = null;
             }

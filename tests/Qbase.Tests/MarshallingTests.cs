@@ -57,9 +57,9 @@ namespace Qbase.Tests
                 extrusionDepth = 2.5,
                 revolveAngle = 90.0
             };
-            Module1.gf(&native.profileIds, 11);
-            Module1.gf(&native.profileIds, 12);
-            Module1.gf(&native.cutterIds, 21);
+            Module1.Int32ArrayAppend(&native.profileIds, 11);
+            Module1.Int32ArrayAppend(&native.profileIds, 12);
+            Module1.Int32ArrayAppend(&native.cutterIds, 21);
 
             static Qmodel.CSolid Copy(
                 CQmrSolid* native,
@@ -89,8 +89,8 @@ namespace Qbase.Tests
             Xunit.Assert.Equal((sbyte)44, wrapped.typeId);
             Xunit.Assert.Equal(0.0, wrapped.parameterValue);
 
-            Module1.gd(&native.profileIds);
-            Module1.gd(&native.cutterIds);
+            Module1.Int32ArrayClear(&native.profileIds);
+            Module1.Int32ArrayClear(&native.cutterIds);
         }
     }
 }
