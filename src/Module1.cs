@@ -4,14 +4,14 @@ internal partial class Module1 {
     /// Array.Resize swaps in an array of the new length. Each element is a new managed string, so
     /// later changes to the native array do not reach it.
     /// </summary>
-    internal static unsafe void cc(
+    internal static unsafe void WszArrayToManaged(
         CWszArray* wszArr,
         ref string[] strArr)
     {
         int index;
         // The count comes from the first 32-bit field of the native array. A count of zero leaves
         // an empty managed array.
-        int length = cs(wszArr);
+        int length = WszArrayCount(wszArr);
         if (strArr == null)
         {
             strArr = new string[length];
@@ -38,12 +38,12 @@ internal partial class Module1 {
     /// Copies a native 16-bit array into ma. A null ma gets a new array, and an existing one is
     /// resized to exactly the native length.
     /// </summary>
-    internal static unsafe void cg(
+    internal static unsafe void Int16ArrayToManaged(
         CInt16Array* a,
         ref short[] ma)
     {
         int index;
-        int length = cw(a);
+        int length = Int16ArrayCount(a);
         if (ma == null)
         {
             ma = new short[length];
@@ -71,7 +71,7 @@ internal partial class Module1 {
     /// Runs Int16ArrayClear on the native array, then passes each managed value to Int16ArrayAppend
     /// in index order. ma must not be null because its Length is read.
     /// </summary>
-    internal static unsafe void ch(
+    internal static unsafe void Int16ArrayToNative(
         CInt16Array* a,
         short[] ma)
     {
@@ -88,14 +88,14 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same copy as cg, for 32-bit values.
+    /// Same copy as Int16ArrayToManaged, for 32-bit values.
     /// </summary>
-    internal static unsafe void ci(
+    internal static unsafe void Int32ArrayToManaged(
         CInt32Array* a,
         ref int[] ma)
     {
         int index;
-        int length = da(a);
+        int length = Int32ArrayCount(a);
         if (ma == null)
         {
             ma = new int[length];
@@ -120,9 +120,10 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same order as ch: Int32ArrayClear first, then one Int32ArrayAppend call per element.
+    /// Same order as Int16ArrayToNative: Int32ArrayClear first, then one Int32ArrayAppend call per
+    /// element.
     /// </summary>
-    internal static unsafe void cj(
+    internal static unsafe void Int32ArrayToNative(
         CInt32Array* a,
         int[] ma)
     {
@@ -139,14 +140,14 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same copy as cg, for float values.
+    /// Same copy as Int16ArrayToManaged, for float values.
     /// </summary>
-    internal static unsafe void ck(
+    internal static unsafe void FloatArrayToManaged(
         CFloatArray* a,
         ref float[] ma)
     {
         int index;
-        int length = db(a);
+        int length = FloatArrayCount(a);
         if (ma == null)
         {
             ma = new float[length];
@@ -171,9 +172,10 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same order as ch: FloatArrayClear first, then one FloatArrayAppend call per element.
+    /// Same order as Int16ArrayToNative: FloatArrayClear first, then one FloatArrayAppend call per
+    /// element.
     /// </summary>
-    internal static unsafe void cl(
+    internal static unsafe void FloatArrayToNative(
         CFloatArray* a,
         float[] ma)
     {
@@ -190,14 +192,14 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same copy as cg, for double values.
+    /// Same copy as Int16ArrayToManaged, for double values.
     /// </summary>
-    internal static unsafe void cm(
+    internal static unsafe void DoubleArrayToManaged(
         CDoubleArray* a,
         ref double[] ma)
     {
         int index;
-        int length = dc(a);
+        int length = DoubleArrayCount(a);
         if (ma == null)
         {
             ma = new double[length];
@@ -222,9 +224,10 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same order as ch: DoubleArrayClear first, then one DoubleArrayAppend call per element.
+    /// Same order as Int16ArrayToNative: DoubleArrayClear first, then one DoubleArrayAppend call
+    /// per element.
     /// </summary>
-    internal static unsafe void co(
+    internal static unsafe void DoubleArrayToNative(
         CDoubleArray* a,
         double[] ma)
     {
@@ -244,7 +247,7 @@ internal partial class Module1 {
     /// The native array types keep their element count as a 32-bit int at offset 0. These readers
     /// depend on that layout.
     /// </summary>
-    internal static unsafe int cs(
+    internal static unsafe int WszArrayCount(
         CWszArray* a)
     {
         return *(int*)a;
@@ -253,31 +256,31 @@ internal partial class Module1 {
     /// <summary>
     /// Reads the first pointer-sized field of the buffer as its data pointer.
     /// </summary>
-    internal static unsafe byte* ct(
+    internal static unsafe byte* ByteBufferData(
         CByteBuffer* a)
     {
         return *(byte**)a;
     }
 
-    internal static unsafe int cw(
+    internal static unsafe int Int16ArrayCount(
         CInt16Array* a)
     {
         return *(int*)a;
     }
 
-    internal static unsafe int da(
+    internal static unsafe int Int32ArrayCount(
         CInt32Array* a)
     {
         return *(int*)a;
     }
 
-    internal static unsafe int db(
+    internal static unsafe int FloatArrayCount(
         CFloatArray* a)
     {
         return *(int*)a;
     }
 
-    internal static unsafe int dc(
+    internal static unsafe int DoubleArrayCount(
         CDoubleArray* a)
     {
         return *(int*)a;
@@ -287,7 +290,7 @@ internal partial class Module1 {
     /// Appends id, treating a null array as empty. For example, [4, 7] with id 9 becomes [4, 7, 9].
     /// Every call allocates and copies the whole array.
     /// </summary>
-    internal static void df(
+    internal static void AppendId(
         ref int[] idArr,
         int id)
     {
@@ -305,7 +308,7 @@ internal partial class Module1 {
         }
     }
 
-    internal static unsafe void dg(
+    internal static unsafe void SolidToManaged(
         CQmrSolid* sNat,
         ref Qmodel.CSolid sMg)
     {
@@ -333,23 +336,23 @@ internal partial class Module1 {
         CInt32Array* profArr;
         CInt32Array* profArrNat = SolidProfileIds(sNat);
         index = 0;
-        if (0 < da(profArrNat))
+        if (0 < Int32ArrayCount(profArrNat))
         {
             do
             {
                 sMg.addProfileId(Int32ArrayAt(profArrNat, index));
                 index = index + 1;
-            } while (index < da(profArrNat));
+            } while (index < Int32ArrayCount(profArrNat));
         }
         profArr = SolidCutterIds(sNat);
         index = 0;
-        if (0 < da(profArr))
+        if (0 < Int32ArrayCount(profArr))
         {
             do
             {
                 sMg.addCutterId(Int32ArrayAt(profArr, index));
                 index = index + 1;
-            } while (index < da(profArr));
+            } while (index < Int32ArrayCount(profArr));
         }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for Qmodel.CSolid of the Qmodel assembly, which cannot be had here: only the members
-// that Module1.dg calls, with what the setters store kept in public fields.
+// that Module1.SolidToManaged calls, with what the setters store kept in public fields.
 namespace Qmodel
 {
     public class CSolid

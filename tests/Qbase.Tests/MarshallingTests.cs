@@ -24,22 +24,22 @@ namespace Qbase.Tests
         [Xunit.Fact]
         public unsafe void ArraysCopyToNativeAndBack()
         {
-            AssertRoundTrip<CInt16Array, short>(&Module1.ch, &Module1.cg, new short[] { 1, -2, 300 });
-            AssertRoundTrip<CInt32Array, int>(&Module1.cj, &Module1.ci, new int[] { 7, int.MinValue, 70000 });
-            AssertRoundTrip<CFloatArray, float>(&Module1.cl, &Module1.ck, new float[] { 0.5f, -1.25f, 3e8f });
-            AssertRoundTrip<CDoubleArray, double>(&Module1.co, &Module1.cm, new double[] { 0.1, -2.5, 1e300 });
+            AssertRoundTrip<CInt16Array, short>(&Module1.Int16ArrayToNative, &Module1.Int16ArrayToManaged, new short[] { 1, -2, 300 });
+            AssertRoundTrip<CInt32Array, int>(&Module1.Int32ArrayToNative, &Module1.Int32ArrayToManaged, new int[] { 7, int.MinValue, 70000 });
+            AssertRoundTrip<CFloatArray, float>(&Module1.FloatArrayToNative, &Module1.FloatArrayToManaged, new float[] { 0.5f, -1.25f, 3e8f });
+            AssertRoundTrip<CDoubleArray, double>(&Module1.DoubleArrayToNative, &Module1.DoubleArrayToManaged, new double[] { 0.1, -2.5, 1e300 });
 
             fixed (char* first = "alpha", second = "beta")
             {
                 char** items = stackalloc char*[] { first, second };
                 CWszArray strings = new CWszArray { count = 2, items = items };
                 string[] back = null;
-                Module1.cc(&strings, ref back);
+                Module1.WszArrayToManaged(&strings, ref back);
                 Xunit.Assert.Equal(new string[] { "alpha", "beta" }, back);
             }
 
             int[] ids = null;
-            Module1.df(ref ids, 9);
+            Module1.AppendId(ref ids, 9);
             Xunit.Assert.Equal(new int[] { 9 }, ids);
         }
 
@@ -68,7 +68,7 @@ namespace Qbase.Tests
                 native->typeId = typeId;
                 Qmodel.CSolid solid = new Qmodel.CSolid();
                 solid.addProfileId(1);
-                Module1.dg(native, ref solid);
+                Module1.SolidToManaged(native, ref solid);
                 return solid;
             }
 
