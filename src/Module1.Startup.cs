@@ -5,147 +5,148 @@ internal partial class Module1 {
     [System.Security.SecuritySafeCritical]
     static unsafe Module1()
     {
-        d.LanguageSupport languageSupport;
-        ev(&languageSupport);
+        ModuleSupport.LanguageSupport languageSupport;
+        LanguageSupportInit(&languageSupport);
         try
         {
-            ex(&languageSupport);
+            Load(&languageSupport);
         }
         finally
         {
-            ew(&languageSupport);
+            LanguageSupportFree(&languageSupport);
         }
     }
 
     // No loader reason is recorded here: the module is not loaded from a native DllMain.
     internal static uint __native_dllmain_reason = uint.MaxValue;
     internal static __enative_startup_state __native_startup_state;
-    internal static bool be;
-    internal static bool bh;
-    internal static bool bl;
-    internal static bool bg;
-    internal static bool aq;
-    internal static int bc;
-    internal static int ba;
-    internal static int bi;
-    internal static int bw;
-    internal static d.Progress.State ao;
-    internal static d.Progress.State ax;
-    internal static d.Progress.State bf;
-    internal static d.Progress.State au;
-    internal static unsafe void* bx;
-    internal static unsafe delegate*<void>* bu;
-    internal static unsafe delegate*<void>* bv;
+    internal static bool perProcessInitialized;
+    internal static bool nativeInitialized;
+    internal static bool nativeNeedsExit;
+    internal static bool defaultDomainInitialized;
+    internal static bool isDefaultDomain;
+    internal static int initialized;
+    internal static int unloadStarted;
+    internal static int domainCount;
+    internal static int exitLockCount;
+    internal static ModuleSupport.Progress.State defaultDomainProgress;
+    internal static ModuleSupport.Progress.State nativeProgress;
+    internal static ModuleSupport.Progress.State perProcessProgress;
+    internal static ModuleSupport.Progress.State appDomainProgress;
+    internal static unsafe void* exitLockHandle;
+    internal static unsafe delegate*<void>* __onexitbegin_m;
+    internal static unsafe delegate*<void>* __onexitend_m;
     internal static unsafe delegate*<void>* __onexitbegin_app_domain;
     internal static unsafe delegate*<void>* __onexitend_app_domain;
-    internal static ulong bt;
+    internal static ulong __exit_list_size;
     internal static ulong __exit_list_size_app_domain;
 
     [System.Security.SecurityCritical]
-    internal static unsafe void ep(
-        d.LanguageSupport* a)
+    internal static unsafe void RunLoadSteps(
+        ModuleSupport.LanguageSupport* a)
     {
-        ec();
-        ed();
-        ee();
-        ef();
-        eg();
-        eh();
-        ei();
-        aq = System.AppDomain.CurrentDomain.IsDefaultAppDomain();
-        if (aq)
+        ResetInitialized();
+        ResetUnloadStarted();
+        ResetIsDefaultDomain();
+        ResetDefaultDomainProgress();
+        ResetNativeProgress();
+        ResetPerProcessProgress();
+        ResetAppDomainProgress();
+        isDefaultDomain = System.AppDomain.CurrentDomain.IsDefaultAppDomain();
+        if (isDefaultDomain)
         {
-            ao = d.Progress.State.Started;
-            ek(a);
-            ao = d.Progress.State.Completed;
+            defaultDomainProgress = ModuleSupport.Progress.State.Started;
+            InitializeDefaultDomain(a);
+            defaultDomainProgress = ModuleSupport.Progress.State.Completed;
         }
-        fa((u*)a, "The C++ module failed to load during appdomain initialization.\n");
-        au = d.Progress.State.Started;
+        StringHandleSet((StringHandle*)a, "The C++ module failed to load during appdomain initialization.\n");
+        appDomainProgress = ModuleSupport.Progress.State.Started;
         _initatexit_app_domain();
-        au = d.Progress.State.Completed;
-        bc = 1;
-        eo(a);
+        appDomainProgress = ModuleSupport.Progress.State.Completed;
+        initialized = 1;
+        RegisterUnload(a);
     }
 
     /// <summary>
-    /// The process-wide part of the load, run once: the native part, then the per-process exit list.
+    /// The process-wide part of the load, run once: the native part, then the per-process exit
+    /// list.
     /// </summary>
     [System.Security.SecurityCritical]
-    internal static void eb()
+    internal static void InitializeProcess()
     {
-        if (dw())
+        if (ProcessInitializationNeeded())
         {
-            if (dv() && !bh && __native_startup_state == __enative_startup_state.__uninitialized)
+            if (HasNative() && !nativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized)
             {
-                ax = d.Progress.State.Started;
-                if (!dk())
+                nativeProgress = ModuleSupport.Progress.State.Started;
+                if (!NativeInitializationAllowed())
                 {
                     throw new System.InvalidOperationException("The native part of the module cannot be initialized while the loader attaches or detaches the process.");
                 }
                 __native_startup_state = __enative_startup_state.__initializing;
                 __native_startup_state = __enative_startup_state.__initialized;
-                bh = true;
-                bl = true;
-                ax = d.Progress.State.Completed;
+                nativeInitialized = true;
+                nativeNeedsExit = true;
+                nativeProgress = ModuleSupport.Progress.State.Completed;
             }
-            if (du() && !be)
+            if (HasPerProcess() && !perProcessInitialized)
             {
-                bf = d.Progress.State.Started;
+                perProcessProgress = ModuleSupport.Progress.State.Started;
                 _initatexit_m();
-                be = true;
-                bf = d.Progress.State.Completed;
+                perProcessInitialized = true;
+                perProcessProgress = ModuleSupport.Progress.State.Completed;
             }
         }
-        bg = true;
+        defaultDomainInitialized = true;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static bool du()
+    internal static bool HasPerProcess()
     {
         return true;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static bool dv()
+    internal static bool HasNative()
     {
         return true;
     }
 
     [System.Security.SecurityCritical]
-    internal static unsafe void es()
+    internal static unsafe void UninitializeDefaultDomain()
     {
-        er(null);
+        UninitializeProcess(null);
     }
 
     [System.Security.SecurityCritical]
-    internal static unsafe void fe(
+    internal static unsafe void ExitLockAllocHandle(
         object obj)
     {
         System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc(obj);
-        bx = System.Runtime.InteropServices.GCHandle.ToIntPtr(handle).ToPointer();
+        exitLockHandle = System.Runtime.InteropServices.GCHandle.ToIntPtr(handle).ToPointer();
     }
 
     [System.Security.SecurityCritical]
-    internal static unsafe object ff()
+    internal static unsafe object ExitLockObject()
     {
-        if (bx == null)
+        if (exitLockHandle == null)
         {
             return null;
         }
-        return ((System.Runtime.InteropServices.GCHandle)fc()).Target;
+        return ((System.Runtime.InteropServices.GCHandle)ExitLockGCHandle()).Target;
     }
 
     [System.Security.SecurityCritical]
-    internal static unsafe void fg()
+    internal static unsafe void ExitLockFreeHandle()
     {
-        ((System.Runtime.InteropServices.GCHandle)fc()).Free();
-        bx = null;
+        ((System.Runtime.InteropServices.GCHandle)ExitLockGCHandle()).Free();
+        exitLockHandle = null;
     }
 
     [System.Security.SecurityCritical]
     internal static unsafe void _exit_callback()
     {
-        _run_exit_list(ref bu, ref bv);
+        _run_exit_list(ref __onexitbegin_m, ref __onexitend_m);
     }
 
     [System.Security.SecurityCritical]
@@ -181,7 +182,7 @@ internal partial class Module1 {
         System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)first);
         begin = null;
         end = null;
-        // Pairs with the fk in _initatexit_m and _initatexit_app_domain.
-        fl();
+        // Pairs with the ExitLockInitialize in _initatexit_m and _initatexit_app_domain.
+        ExitLockUninitialize();
     }
 }

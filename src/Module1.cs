@@ -361,7 +361,7 @@ internal partial class Module1 {
     /// is neither process attach (1) nor process detach (0).
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static bool dk()
+    internal static bool NativeInitializationAllowed()
     {
         int localBool1;
         if (__native_dllmain_reason == uint.MaxValue)
@@ -392,34 +392,34 @@ internal partial class Module1 {
     /// Always throws, carrying both the original load failure and the failure that followed during
     /// cleanup.
     /// </summary>
-    internal static void dl(
+    internal static void ThrowNestedModuleLoadException(
         System.Exception innerException,
         System.Exception nestedException)
     {
-        throw new d.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new ModuleSupport.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
-    internal static void dn(
+    internal static void ThrowModuleLoadException(
         string errorMessage)
     {
-        throw new d.ModuleLoadException(errorMessage);
+        throw new ModuleSupport.ModuleLoadException(errorMessage);
     }
 
-    internal static void dn(
+    internal static void ThrowModuleLoadException(
         string errorMessage,
         System.Exception innerException)
     {
-        throw new d.ModuleLoadException(errorMessage, innerException);
+        throw new ModuleSupport.ModuleLoadException(errorMessage, innerException);
     }
 
-    internal static void dp(
+    internal static void AddUnloadHandler(
         System.EventHandler handler)
     {
-        d.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        ModuleSupport.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe int dt(
+    internal static unsafe int DoNothing(
         void* cookie)
     {
         System.GC.KeepAlive((object)int.MaxValue);
@@ -428,10 +428,10 @@ internal partial class Module1 {
 
     [System.Security.SecuritySafeCritical]
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static bool dw()
+    internal static bool ProcessInitializationNeeded()
     {
         int localBool;
-        if (du() && !be || dv() && !bh && __native_startup_state == __enative_startup_state.__uninitialized)
+        if (HasPerProcess() && !perProcessInitialized || HasNative() && !nativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized)
         {
             localBool = 1;
         }
@@ -443,107 +443,109 @@ internal partial class Module1 {
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static bool ea()
+    internal static bool IsDefaultDomainInitialized()
     {
-        return bg;
+        return defaultDomainInitialized;
     }
 
-    internal static void ec()
+    internal static void ResetInitialized()
     {
-        bc = 0;
+        initialized = 0;
     }
 
-    internal static void ed()
+    internal static void ResetUnloadStarted()
     {
-        ba = 0;
+        unloadStarted = 0;
     }
 
-    internal static void ee()
+    internal static void ResetIsDefaultDomain()
     {
-        aq = false;
+        isDefaultDomain = false;
     }
 
-    internal static void ef()
+    internal static void ResetDefaultDomainProgress()
     {
-        ao = d.Progress.State.Uninitialized;
+        defaultDomainProgress = ModuleSupport.Progress.State.Uninitialized;
     }
 
-    internal static void eg()
+    internal static void ResetNativeProgress()
     {
-        ax = d.Progress.State.Uninitialized;
+        nativeProgress = ModuleSupport.Progress.State.Uninitialized;
     }
 
-    internal static void eh()
+    internal static void ResetPerProcessProgress()
     {
-        bf = d.Progress.State.Uninitialized;
+        perProcessProgress = ModuleSupport.Progress.State.Uninitialized;
     }
 
-    internal static void ei()
+    internal static void ResetAppDomainProgress()
     {
-        au = d.Progress.State.Uninitialized;
+        appDomainProgress = ModuleSupport.Progress.State.Uninitialized;
     }
 
     [System.Security.SecurityCritical]
-    internal static unsafe void ek(
-        d.LanguageSupport* a)
+    internal static unsafe void InitializeDefaultDomain(
+        ModuleSupport.LanguageSupport* a)
     {
-        // The message is stored before eb runs. If eb throws, ex's catch reads this text back
-        // through fb.
-        fa((u*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        eb();
+        // The message is stored before InitializeProcess runs. If InitializeProcess throws, Load's
+        // catch reads this text back through StringHandleGet.
+        StringHandleSet((StringHandle*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        InitializeProcess();
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void eo(
-        d.LanguageSupport* a)
+    internal static unsafe void RegisterUnload(
+        ModuleSupport.LanguageSupport* a)
     {
-        fa((u*)a, "The C++ module failed to load during registration for the unload events.\n");
-        // et is registered to run when the module is unloaded.
-        dp(new System.EventHandler(et));
+        StringHandleSet((StringHandle*)a, "The C++ module failed to load during registration for the unload events.\n");
+        // DomainUnload is registered to run when the module is unloaded.
+        AddUnloadHandler(new System.EventHandler(DomainUnload));
     }
 
     [System.Security.SecurityCritical]
-    internal static void eq()
+    internal static void UninitializeAppDomain()
     {
         _app_exit_callback();
     }
 
     [System.Security.SecurityCritical]
-    internal static unsafe int er(
+    internal static unsafe int UninitializeProcess(
         void* value)
     {
         _exit_callback();
-        be = false;
-        // _cexit and the startup-state reset run only when bl is set, and bl is cleared
-        // afterwards, so they run at most once per set.
-        if (bl)
+        perProcessInitialized = false;
+        // _cexit and the startup-state reset run only when nativeNeedsExit is set, and
+        // nativeNeedsExit is cleared afterwards, so they run at most once per set.
+        if (nativeNeedsExit)
         {
             _cexit();
             __native_startup_state = __enative_startup_state.__uninitialized;
-            bl = false;
+            nativeNeedsExit = false;
         }
-        bh = false;
+        nativeInitialized = false;
         return 0;
     }
 
     [System.Security.SecurityCritical]
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
     [System.Runtime.ConstrainedExecution.PrePrepareMethod]
-    internal static void et(
+    internal static void DomainUnload(
         object source,
         System.EventArgs arguments)
     {
-        // The exchange lets only the first caller through while ba is 0. Repeated unload events
-        // therefore do not run eq twice; ed clears ba again.
-        if (bc != 0 && System.Threading.Interlocked.Exchange(ref ba, 1) == 0)
+        // The exchange lets only the first caller through while unloadStarted is 0. Repeated unload
+        // events therefore do not run UninitializeAppDomain twice; ResetUnloadStarted clears
+        // unloadStarted again.
+        if (initialized != 0 && System.Threading.Interlocked.Exchange(ref unloadStarted, 1) == 0)
         {
-            // eq always runs, but es runs only for the caller that takes bi to zero.
-            bool localBool = System.Threading.Interlocked.Decrement(ref bi) == 0;
-            eq();
+            // UninitializeAppDomain always runs, but UninitializeDefaultDomain runs only for the
+            // caller that takes domainCount to zero.
+            bool localBool = System.Threading.Interlocked.Decrement(ref domainCount) == 0;
+            UninitializeAppDomain();
             if ((byte)(localBool ? 1 : 0) != 0)
             {
-                es();
+                UninitializeDefaultDomain();
             }
         }
     }
@@ -551,98 +553,98 @@ internal partial class Module1 {
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
-    internal static unsafe void eu(
-        d.LanguageSupport* a,
+    internal static unsafe void CleanupFailedLoad(
+        ModuleSupport.LanguageSupport* a,
         System.Exception innerException)
     {
-        // Any exception thrown during cleanup is passed to dl with the original load exception,
-        // and dl always throws.
+        // Any exception thrown during cleanup is passed to ThrowNestedModuleLoadException with the
+        // original load exception, and ThrowNestedModuleLoadException always throws.
         try
         {
-            bool localBool = (byte)(System.Threading.Interlocked.Decrement(ref bi) == 0 ? 1 : 0) != 0;
-            eq();
+            bool localBool = (byte)(System.Threading.Interlocked.Decrement(ref domainCount) == 0 ? 1 : 0) != 0;
+            UninitializeAppDomain();
             if (localBool)
             {
-                es();
+                UninitializeDefaultDomain();
             }
         }
         catch (System.Exception nestedException)
         {
-            dl(innerException, nestedException);
+            ThrowNestedModuleLoadException(innerException, nestedException);
         }
         catch
         {
-            dl(innerException, null);
+            ThrowNestedModuleLoadException(innerException, null);
         }
     }
 
     [System.Security.SecurityCritical]
-    internal static unsafe d.LanguageSupport* ev(
-        d.LanguageSupport* a)
+    internal static unsafe ModuleSupport.LanguageSupport* LanguageSupportInit(
+        ModuleSupport.LanguageSupport* a)
     {
-        ey((u*)a);
+        StringHandleInit((StringHandle*)a);
         return a;
     }
 
     [System.Security.SecurityCritical]
-    internal static unsafe void ew(
-        d.LanguageSupport* a)
+    internal static unsafe void LanguageSupportFree(
+        ModuleSupport.LanguageSupport* a)
     {
-        ez((u*)a);
+        StringHandleFree((StringHandle*)a);
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
-    internal static unsafe void ex(
-        d.LanguageSupport* a)
+    internal static unsafe void Load(
+        ModuleSupport.LanguageSupport* a)
     {
         bool localBool = false;
         System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            fa((u*)a, "The C++ module failed to load.\n");
+            StringHandleSet((StringHandle*)a, "The C++ module failed to load.\n");
             // The increment sits in a finally block. On .NET Framework a thread abort cannot
-            // interrupt it, so bi and localBool change together. The catch blocks undo the count
-            // only when it was actually taken.
+            // interrupt it, so domainCount and localBool change together. The catch blocks undo the
+            // count only when it was actually taken.
             System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
             }
             finally
             {
-                System.Threading.Interlocked.Increment(ref bi);
+                System.Threading.Interlocked.Increment(ref domainCount);
                 localBool = true;
             }
-            ep(a);
+            RunLoadSteps(a);
         }
         catch (System.Exception loadException)
         {
             if (localBool)
             {
-                eu(a, loadException);
+                CleanupFailedLoad(a, loadException);
             }
-            // dn always throws. The message is whichever one fa stored last, naming the step that
-            // failed.
-            dn(fb((u*)a), loadException);
+            // ThrowModuleLoadException always throws. The message is whichever one StringHandleSet
+            // stored last, naming the step that failed.
+            ThrowModuleLoadException(StringHandleGet((StringHandle*)a), loadException);
         }
         catch
         {
             if (localBool)
             {
-                eu(a, null);
+                CleanupFailedLoad(a, null);
             }
-            dn(fb((u*)a), null);
+            ThrowModuleLoadException(StringHandleGet((StringHandle*)a), null);
         }
     }
 
     [System.Security.SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe u* ey(
-        u* a)
+    internal static unsafe StringHandle* StringHandleInit(
+        StringHandle* a)
     {
         // The handle starts with a null target. Its value is kept in the first 8 bytes of a, where
-        // ez, fa and fb read it back.
+        // StringHandleFree, StringHandleSet and StringHandleGet read it back.
         System.IntPtr handle = (System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(null);
         *(long*)a = (long)handle.ToPointer();
         return a;
@@ -650,8 +652,8 @@ internal partial class Module1 {
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void ez(
-        u* a)
+    internal static unsafe void StringHandleFree(
+        StringHandle* a)
     {
         System.IntPtr source = new System.IntPtr(*(long*)a);
         System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)source;
@@ -662,8 +664,8 @@ internal partial class Module1 {
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe u* fa(
-        u* a,
+    internal static unsafe StringHandle* StringHandleSet(
+        StringHandle* a,
         string t)
     {
         System.IntPtr value = new System.IntPtr(*(long*)a);
@@ -673,8 +675,8 @@ internal partial class Module1 {
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe string fb(
-        u* a)
+    internal static unsafe string StringHandleGet(
+        StringHandle* a)
     {
         System.IntPtr value = new System.IntPtr(*(long*)a);
         System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)value;
@@ -683,11 +685,11 @@ internal partial class Module1 {
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe System.ValueType fc()
+    internal static unsafe System.ValueType ExitLockGCHandle()
     {
-        if (bx != null)
+        if (exitLockHandle != null)
         {
-            System.IntPtr source = new System.IntPtr(bx);
+            System.IntPtr source = new System.IntPtr(exitLockHandle);
             return (System.ValueType)System.Runtime.InteropServices.GCHandle.FromIntPtr(source);
         }
         return null;
@@ -695,20 +697,20 @@ internal partial class Module1 {
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void fd(
+    internal static unsafe void ExitLockSetObject(
         object obj)
     {
-        bx = null;
-        fe(obj);
+        exitLockHandle = null;
+        ExitLockAllocHandle(obj);
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecuritySafeCritical]
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static bool fh()
+    internal static bool ExitLockIsInitialized()
     {
         int localBool;
-        if (ff() == null)
+        if (ExitLockObject() == null)
         {
             localBool = 0;
         }
@@ -721,44 +723,45 @@ internal partial class Module1 {
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static void fi()
+    internal static void ExitLockAddRef()
     {
         // On the first use, or after the object is gone, a new object is installed and the count
         // restarts at 0 before the increment.
-        if (!fh())
+        if (!ExitLockIsInitialized())
         {
-            fd(new object());
-            bw = 0;
+            ExitLockSetObject(new object());
+            exitLockCount = 0;
         }
-        bw = bw + 1;
+        exitLockCount = exitLockCount + 1;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static void fj()
+    internal static void ExitLockRemoveRef()
     {
-        // fi and fj must be called in pairs. fg runs when the count returns to zero.
-        bw = bw + -1;
-        if (bw == 0)
+        // ExitLockAddRef and ExitLockRemoveRef must be called in pairs. ExitLockFreeHandle runs
+        // when the count returns to zero.
+        exitLockCount = exitLockCount + -1;
+        if (exitLockCount == 0)
         {
-            fg();
+            ExitLockFreeHandle();
         }
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static bool fk()
+    internal static bool ExitLockInitialize()
     {
-        fi();
-        return fh();
+        ExitLockAddRef();
+        return ExitLockIsInitialized();
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static void fl()
+    internal static void ExitLockUninitialize()
     {
-        fj();
+        ExitLockRemoveRef();
     }
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -767,18 +770,19 @@ internal partial class Module1 {
     {
         bool yes = true;
         int num = 0;
-        if (fk() == yes)
+        if (ExitLockInitialize() == yes)
         {
             // 256 bytes hold 32 8-byte function pointers, hence capacity 32. Begin equal to end
             // means the list is empty. The stored pointer is encoded, so it must be decoded before
             // use.
             System.IntPtr hGlobal = System.Runtime.InteropServices.Marshal.AllocHGlobal(256);
-            bu = (delegate*<void>*)EncodePointer(hGlobal.ToPointer());
-            bv = bu;
-            bt = 32ul;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(hGlobal.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 32ul;
             num = 1;
         }
-        // Returns 1 only when fk succeeded. _initatexit_app_domain below returns 1 either way.
+        // Returns 1 only when ExitLockInitialize succeeded. _initatexit_app_domain below returns 1
+        // either way.
         return num;
     }
 
@@ -787,7 +791,7 @@ internal partial class Module1 {
     internal static unsafe int _initatexit_app_domain()
     {
         bool yes = true;
-        if (fk() == yes)
+        if (ExitLockInitialize() == yes)
         {
             System.IntPtr hGlobal = System.Runtime.InteropServices.Marshal.AllocHGlobal(256);
             __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(hGlobal.ToPointer());
@@ -798,19 +802,19 @@ internal partial class Module1 {
     }
 
     [System.Diagnostics.DebuggerStepThrough]
-    internal static System.ModuleHandle fm()
+    internal static System.ModuleHandle ThisModuleHandle()
     {
-        return typeof(d.ThisModule).Module.ModuleHandle;
+        return typeof(ModuleSupport.ThisModule).Module.ModuleHandle;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe delegate*<void*> fn(
+    internal static unsafe delegate*<void*> ResolveMethodPointer(
         delegate*<void*> methodToken)
     {
         // The pointer value is used as a metadata token, and only its low 32 bits are kept. The
         // result is the resolved method's native entry point.
-        System.IntPtr functionPointer = fm().ResolveMethodHandle((int)(nint)methodToken).GetFunctionPointer();
+        System.IntPtr functionPointer = ThisModuleHandle().ResolveMethodHandle((int)(nint)methodToken).GetFunctionPointer();
         return (delegate*<void*>)functionPointer.ToPointer();
     }
 }

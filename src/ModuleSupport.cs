@@ -1,7 +1,8 @@
-namespace d
+namespace ModuleSupport
 {
     /// <summary>
-    /// The load steps' error message slot: its 8 bytes are the u that ey, ez, fa and fb use.
+    /// The load steps' error message slot: its 8 bytes are the StringHandle that StringHandleInit,
+    /// StringHandleFree, StringHandleSet and StringHandleGet use.
     /// </summary>
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct LanguageSupport
@@ -78,7 +79,7 @@ namespace d
 /// One GCHandle value.
 /// </summary>
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
-internal struct u
+internal struct StringHandle
 {
 }
 

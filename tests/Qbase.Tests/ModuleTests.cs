@@ -8,48 +8,48 @@ namespace Qbase.Tests
         [Xunit.Fact]
         public unsafe void ModuleLoadsUnloadsOnceAndReportsAFailedLoad()
         {
-            Xunit.Assert.Equal(1, Module1.bc);
-            Xunit.Assert.Equal(1, Module1.bi);
-            Xunit.Assert.True(Module1.be);
-            Xunit.Assert.True(Module1.bh);
-            Xunit.Assert.True(Module1.bl);
-            Xunit.Assert.True(Module1.ea());
-            Xunit.Assert.True(Module1.bu != null);
+            Xunit.Assert.Equal(1, Module1.initialized);
+            Xunit.Assert.Equal(1, Module1.domainCount);
+            Xunit.Assert.True(Module1.perProcessInitialized);
+            Xunit.Assert.True(Module1.nativeInitialized);
+            Xunit.Assert.True(Module1.nativeNeedsExit);
+            Xunit.Assert.True(Module1.IsDefaultDomainInitialized());
+            Xunit.Assert.True(Module1.__onexitbegin_m != null);
             Xunit.Assert.True(Module1.__onexitbegin_app_domain != null);
-            Xunit.Assert.Equal(2, Module1.bw);
+            Xunit.Assert.Equal(2, Module1.exitLockCount);
 
-            Module1.et(null, System.EventArgs.Empty);
-            Module1.et(null, System.EventArgs.Empty);
-            Xunit.Assert.True(Module1.bu == null && Module1.bv == null);
+            Module1.DomainUnload(null, System.EventArgs.Empty);
+            Module1.DomainUnload(null, System.EventArgs.Empty);
+            Xunit.Assert.True(Module1.__onexitbegin_m == null && Module1.__onexitend_m == null);
             Xunit.Assert.True(Module1.__onexitbegin_app_domain == null && Module1.__onexitend_app_domain == null);
-            Xunit.Assert.Equal(0, Module1.bw);
-            Xunit.Assert.Equal(0, Module1.bi);
-            Xunit.Assert.False(Module1.be);
+            Xunit.Assert.Equal(0, Module1.exitLockCount);
+            Xunit.Assert.Equal(0, Module1.domainCount);
+            Xunit.Assert.False(Module1.perProcessInitialized);
 
             // A load from the loader's process attach may not initialize the native part.
             Module1.__native_dllmain_reason = 1u;
             Module1.__native_startup_state = __enative_startup_state.__uninitialized;
-            d.LanguageSupport languageSupport;
-            Module1.ev(&languageSupport);
-            d.ModuleLoadException thrown = null;
+            ModuleSupport.LanguageSupport languageSupport;
+            Module1.LanguageSupportInit(&languageSupport);
+            ModuleSupport.ModuleLoadException thrown = null;
             try
             {
-                Module1.ex(&languageSupport);
+                Module1.Load(&languageSupport);
             }
-            catch (d.ModuleLoadException exception)
+            catch (ModuleSupport.ModuleLoadException exception)
             {
                 thrown = exception;
             }
             finally
             {
-                Module1.ew(&languageSupport);
+                Module1.LanguageSupportFree(&languageSupport);
                 Module1.__native_dllmain_reason = uint.MaxValue;
             }
             Xunit.Assert.NotNull(thrown);
             Xunit.Assert.Equal("The C++ module failed to load while attempting to initialize the default appdomain.\n", thrown.Message);
             Xunit.Assert.IsType<System.InvalidOperationException>(thrown.InnerException);
-            Xunit.Assert.Equal(0, Module1.bi);
-            Xunit.Assert.Equal(0, Module1.bw);
+            Xunit.Assert.Equal(0, Module1.domainCount);
+            Xunit.Assert.Equal(0, Module1.exitLockCount);
         }
     }
 }
