@@ -59,8 +59,7 @@ internal partial class Module1 {
             {
                 do
                 {
-                    ref short item = ref ma[index];
-                    item = Int16ArrayAt(a, index);
+                    ma[index] = Int16ArrayAt(a, index);
                     index = index + 1;
                 } while (index < length);
             }
@@ -111,8 +110,7 @@ internal partial class Module1 {
             {
                 do
                 {
-                    ref int item = ref ma[index];
-                    item = Int32ArrayAt(a, index);
+                    ma[index] = Int32ArrayAt(a, index);
                     index = index + 1;
                 } while (index < length);
             }
@@ -163,8 +161,7 @@ internal partial class Module1 {
             {
                 do
                 {
-                    ref float item = ref ma[index];
-                    item = FloatArrayAt(a, index);
+                    ma[index] = FloatArrayAt(a, index);
                     index = index + 1;
                 } while (index < length);
             }
@@ -215,8 +212,7 @@ internal partial class Module1 {
             {
                 do
                 {
-                    ref double item = ref ma[index];
-                    item = DoubleArrayAt(a, index);
+                    ma[index] = DoubleArrayAt(a, index);
                     index = index + 1;
                 } while (index < length);
             }
@@ -298,13 +294,11 @@ internal partial class Module1 {
         {
             idArr = new int[0];
         }
-        int[] localArray;
-        int localInt = idArr.Length;
-        System.Array.Resize<int>(ref idArr, localInt + 1);
-        localArray = idArr;
-        if (localArray != null)
+        int length = idArr.Length;
+        System.Array.Resize<int>(ref idArr, length + 1);
+        if (idArr != null)
         {
-            localArray[localInt] = id;
+            idArr[length] = id;
         }
     }
 
@@ -314,7 +308,7 @@ internal partial class Module1 {
     {
         sMg.setId(SolidId(sNat));
         // The type id is narrowed to sbyte, so native values outside -128..127 wrap.
-        sMg.setTypeId((sbyte)(int)SolidTypeId(sNat));
+        sMg.setTypeId((sbyte)SolidTypeId(sNat));
         sMg.setMaterialId(SolidMaterialId(sNat));
         sMg.setTopMaterialId(SolidTopMaterialId(sNat));
         sMg.setBottomMaterialId(SolidBottomMaterialId(sNat));
@@ -333,7 +327,6 @@ internal partial class Module1 {
         // Profile and cutter ids are added to whatever sMg already holds; nothing is cleared
         // first. The loop condition re-reads the native count on every pass.
         int index;
-        CInt32Array* profArr;
         CInt32Array* profArrNat = SolidProfileIds(sNat);
         index = 0;
         if (0 < Int32ArrayCount(profArrNat))
@@ -344,15 +337,15 @@ internal partial class Module1 {
                 index = index + 1;
             } while (index < Int32ArrayCount(profArrNat));
         }
-        profArr = SolidCutterIds(sNat);
+        CInt32Array* cutterArrNat = SolidCutterIds(sNat);
         index = 0;
-        if (0 < Int32ArrayCount(profArr))
+        if (0 < Int32ArrayCount(cutterArrNat))
         {
             do
             {
-                sMg.addCutterId(Int32ArrayAt(profArr, index));
+                sMg.addCutterId(Int32ArrayAt(cutterArrNat, index));
                 index = index + 1;
-            } while (index < Int32ArrayCount(profArr));
+            } while (index < Int32ArrayCount(cutterArrNat));
         }
     }
 
@@ -363,29 +356,11 @@ internal partial class Module1 {
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool NativeInitializationAllowed()
     {
-        int localBool1;
         if (__native_dllmain_reason == uint.MaxValue)
-        {
-            localBool1 = 0;
-        }
-        else
-        {
-            localBool1 = 1;
-        }
-        if ((byte)localBool1 == 0)
         {
             return true;
         }
-        int localBool2;
-        if ((byte)(__native_dllmain_reason == 1u ? 1 : 0) == 0 && (byte)(__native_dllmain_reason == 0u ? 1 : 0) == 0)
-        {
-            localBool2 = 1;
-        }
-        else
-        {
-            localBool2 = 0;
-        }
-        return (byte)localBool2 != 0;
+        return __native_dllmain_reason != 1u && __native_dllmain_reason != 0u;
     }
 
     /// <summary>
@@ -422,7 +397,7 @@ internal partial class Module1 {
     internal static unsafe int DoNothing(
         void* cookie)
     {
-        System.GC.KeepAlive((object)int.MaxValue);
+        System.GC.KeepAlive(int.MaxValue);
         return 0;
     }
 
@@ -430,16 +405,7 @@ internal partial class Module1 {
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool ProcessInitializationNeeded()
     {
-        int localBool;
-        if (HasPerProcess() && !perProcessInitialized || HasNative() && !nativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized)
-        {
-            localBool = 1;
-        }
-        else
-        {
-            localBool = 0;
-        }
-        return (byte)localBool != 0;
+        return HasPerProcess() && !perProcessInitialized || HasNative() && !nativeInitialized && __native_startup_state == __enative_startup_state.__uninitialized;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -541,9 +507,9 @@ internal partial class Module1 {
         {
             // UninitializeAppDomain always runs, but UninitializeDefaultDomain runs only for the
             // caller that takes domainCount to zero.
-            bool localBool = System.Threading.Interlocked.Decrement(ref domainCount) == 0;
+            bool lastDomain = System.Threading.Interlocked.Decrement(ref domainCount) == 0;
             UninitializeAppDomain();
-            if ((byte)(localBool ? 1 : 0) != 0)
+            if (lastDomain)
             {
                 UninitializeDefaultDomain();
             }
@@ -561,9 +527,9 @@ internal partial class Module1 {
         // original load exception, and ThrowNestedModuleLoadException always throws.
         try
         {
-            bool localBool = (byte)(System.Threading.Interlocked.Decrement(ref domainCount) == 0 ? 1 : 0) != 0;
+            bool lastDomain = System.Threading.Interlocked.Decrement(ref domainCount) == 0;
             UninitializeAppDomain();
-            if (localBool)
+            if (lastDomain)
             {
                 UninitializeDefaultDomain();
             }
@@ -599,13 +565,13 @@ internal partial class Module1 {
     internal static unsafe void Load(
         ModuleSupport.LanguageSupport* a)
     {
-        bool localBool = false;
+        bool counted = false;
         System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
             StringHandleSet((StringHandle*)a, "The C++ module failed to load.\n");
             // The increment sits in a finally block. On .NET Framework a thread abort cannot
-            // interrupt it, so domainCount and localBool change together. The catch blocks undo the
+            // interrupt it, so domainCount and counted change together. The catch blocks undo the
             // count only when it was actually taken.
             System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
             try
@@ -614,13 +580,13 @@ internal partial class Module1 {
             finally
             {
                 System.Threading.Interlocked.Increment(ref domainCount);
-                localBool = true;
+                counted = true;
             }
             RunLoadSteps(a);
         }
         catch (System.Exception loadException)
         {
-            if (localBool)
+            if (counted)
             {
                 CleanupFailedLoad(a, loadException);
             }
@@ -630,7 +596,7 @@ internal partial class Module1 {
         }
         catch
         {
-            if (localBool)
+            if (counted)
             {
                 CleanupFailedLoad(a, null);
             }
@@ -656,9 +622,9 @@ internal partial class Module1 {
         StringHandle* a)
     {
         System.IntPtr source = new System.IntPtr(*(long*)a);
-        System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)source;
+        System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)source;
         // The slot is zeroed after Free so the freed handle value is not left in it.
-        gCHandle.Free();
+        handle.Free();
         *(long*)a = 0L;
     }
 
@@ -669,8 +635,8 @@ internal partial class Module1 {
         string t)
     {
         System.IntPtr value = new System.IntPtr(*(long*)a);
-        System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)value;
-        gCHandle.Target = t;
+        System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)value;
+        handle.Target = t;
         return a;
     }
 
@@ -679,8 +645,8 @@ internal partial class Module1 {
         StringHandle* a)
     {
         System.IntPtr value = new System.IntPtr(*(long*)a);
-        System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)value;
-        return (string)gCHandle.Target;
+        System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)value;
+        return (string)handle.Target;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -690,7 +656,7 @@ internal partial class Module1 {
         if (exitLockHandle != null)
         {
             System.IntPtr source = new System.IntPtr(exitLockHandle);
-            return (System.ValueType)System.Runtime.InteropServices.GCHandle.FromIntPtr(source);
+            return System.Runtime.InteropServices.GCHandle.FromIntPtr(source);
         }
         return null;
     }
@@ -709,16 +675,7 @@ internal partial class Module1 {
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool ExitLockIsInitialized()
     {
-        int localBool;
-        if (ExitLockObject() == null)
-        {
-            localBool = 0;
-        }
-        else
-        {
-            localBool = 1;
-        }
-        return (byte)localBool != 0;
+        return ExitLockObject() != null;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -741,7 +698,7 @@ internal partial class Module1 {
     {
         // ExitLockAddRef and ExitLockRemoveRef must be called in pairs. ExitLockFreeHandle runs
         // when the count returns to zero.
-        exitLockCount = exitLockCount + -1;
+        exitLockCount = exitLockCount - 1;
         if (exitLockCount == 0)
         {
             ExitLockFreeHandle();
@@ -768,9 +725,8 @@ internal partial class Module1 {
     [System.Security.SecurityCritical]
     internal static unsafe int _initatexit_m()
     {
-        bool yes = true;
-        int num = 0;
-        if (ExitLockInitialize() == yes)
+        int result = 0;
+        if (ExitLockInitialize())
         {
             // 256 bytes hold 32 8-byte function pointers, hence capacity 32. Begin equal to end
             // means the list is empty. The stored pointer is encoded, so it must be decoded before
@@ -779,19 +735,18 @@ internal partial class Module1 {
             __onexitbegin_m = (delegate*<void>*)EncodePointer(hGlobal.ToPointer());
             __onexitend_m = __onexitbegin_m;
             __exit_list_size = 32ul;
-            num = 1;
+            result = 1;
         }
         // Returns 1 only when ExitLockInitialize succeeded. _initatexit_app_domain below returns 1
         // either way.
-        return num;
+        return result;
     }
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe int _initatexit_app_domain()
     {
-        bool yes = true;
-        if (ExitLockInitialize() == yes)
+        if (ExitLockInitialize())
         {
             System.IntPtr hGlobal = System.Runtime.InteropServices.Marshal.AllocHGlobal(256);
             __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(hGlobal.ToPointer());
