@@ -11,60 +11,57 @@ namespace Qbase
 
         public unsafe CQbAttributeIterator()
         {
-            CQbAttributeInfo* localCQbAttributeInfo;
-            CQbAttributeInfo* num;
-            bool localBool;
-            // The block is 16 bytes. If AttributeInfoInit throws, the finally deletes the raw block
-            // because localBool is still false.
-            localCQbAttributeInfo = (CQbAttributeInfo*)Module1.@new(16ul);
-            num = localCQbAttributeInfo;
-            localBool = false;
+            CQbAttributeInfo* info;
+            CQbAttributeInfo* block;
+            bool constructed;
+            // The block is 16 bytes. If AttributeInfoInit throws, the finally deletes block
+            // because constructed is still false.
+            block = (CQbAttributeInfo*)Module1.@new(16ul);
+            constructed = false;
             try
             {
-                if (num != null)
+                if (block != null)
                 {
-                    localCQbAttributeInfo = Module1.AttributeInfoInit(num);
-                    localBool = true;
+                    info = Module1.AttributeInfoInit(block);
+                    constructed = true;
                 }
                 else
                 {
-                    localCQbAttributeInfo = null;
-                    localBool = true;
+                    info = null;
+                    constructed = true;
                 }
             }
             finally
             {
-                if (!localBool)
+                if (!constructed)
                 {
-                    Module1.delete((void*)num);
+                    Module1.delete(block);
                 }
             }
-            m_ai = localCQbAttributeInfo;
+            m_ai = info;
         }
 
         public unsafe void reset()
         {
-            CQbAttributeInfo* localCQbAttributeInfo = m_ai;
-            if (localCQbAttributeInfo != null)
+            if (m_ai != null)
             {
-                Module1.AttributeInfoReset(localCQbAttributeInfo);
+                Module1.AttributeInfoReset(m_ai);
             }
         }
 
         public unsafe int nmbOfAttributes()
         {
-            CQbAttributeInfo* localCQbAttributeInfo = m_ai;
-            int localInt;
-            if (localCQbAttributeInfo != null)
+            int count;
+            if (m_ai != null)
             {
-                localInt = Module1.AttributeInfoCount(localCQbAttributeInfo);
+                count = Module1.AttributeInfoCount(m_ai);
             }
             else
             {
                 // Without a native block the count is 0.
-                localInt = 0;
+                count = 0;
             }
-            return localInt;
+            return count;
         }
 
         /// <summary>
@@ -77,16 +74,12 @@ namespace Qbase
 
         private unsafe void FreeNative()
         {
-            CQbAttributeInfo* localCQbAttributeInfo1;
-            CQbAttributeInfo* localCQbAttributeInfo2;
-            localCQbAttributeInfo1 = m_ai;
-            if (localCQbAttributeInfo1 != null)
+            if (m_ai != null)
             {
-                localCQbAttributeInfo2 = localCQbAttributeInfo1;
                 // AttributeInfoRelease runs before the memory is released. m_ai is nulled so a
                 // second Dispose does nothing.
-                Module1.AttributeInfoRelease(localCQbAttributeInfo2);
-                Module1.delete((void*)localCQbAttributeInfo2);
+                Module1.AttributeInfoRelease(m_ai);
+                Module1.delete(m_ai);
                 m_ai = null;
             }
         }
@@ -117,97 +110,90 @@ namespace Qbase
 
         public unsafe CQbRecord()
         {
-            CQbRec* localCQbRec;
-            CQbRec* num;
-            bool localBool;
-            localCQbRec = (CQbRec*)Module1.@new(8ul);
-            num = localCQbRec;
-            localBool = false;
+            CQbRec* rec;
+            CQbRec* block;
+            bool constructed;
+            block = (CQbRec*)Module1.@new(8ul);
+            constructed = false;
             try
             {
-                if (num != null)
+                if (block != null)
                 {
-                    localCQbRec = Module1.RecInit(num);
-                    localBool = true;
+                    rec = Module1.RecInit(block);
+                    constructed = true;
                 }
                 else
                 {
-                    localCQbRec = null;
-                    localBool = true;
+                    rec = null;
+                    constructed = true;
                 }
             }
             finally
             {
-                if (!localBool)
+                if (!constructed)
                 {
-                    Module1.delete((void*)num);
+                    Module1.delete(block);
                 }
             }
-            m_r = localCQbRec;
+            m_r = rec;
         }
 
         public unsafe void reset()
         {
-            CQbRec* localCQbRec = m_r;
-            if (localCQbRec != null)
+            if (m_r != null)
             {
-                Module1.RecReset(localCQbRec);
+                Module1.RecReset(m_r);
             }
         }
 
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public unsafe bool dataOk()
         {
-            bool localBool;
-            CQbRec* localCQbRec = m_r;
-            if (localCQbRec != null)
+            bool result;
+            if (m_r != null)
             {
-                localBool = Module1.RecDataOk(localCQbRec);
+                result = Module1.RecDataOk(m_r);
             }
             else
             {
-                localBool = false;
+                result = false;
             }
-            return localBool;
+            return result;
         }
 
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public unsafe bool isEqualTo(
             CQbRecord rec)
         {
-            bool localBool;
-            CQbRec* localCQbRec = m_r;
+            bool result;
             // Returns false when this record has no native data or rec is null.
-            if (localCQbRec != null && rec != null)
+            if (m_r != null && rec != null)
             {
-                CQbRec* localCQbRec2 = rec.m_r;
-                localBool = Module1.RecIsEqualTo(localCQbRec, localCQbRec2);
+                result = Module1.RecIsEqualTo(m_r, rec.m_r);
             }
             else
             {
-                localBool = false;
+                result = false;
             }
-            return localBool;
+            return result;
         }
 
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public unsafe bool copyFrom(
             CQbRecord rec)
         {
-            bool localBool;
-            CQbRec* localCQbRec = m_r;
+            bool result;
             // Returns false without copying when either side is missing; otherwise it returns
             // RecCopyFrom's result.
-            if (localCQbRec != null && rec != null)
+            if (m_r != null && rec != null)
             {
-                CQbRec* localCQbRec2 = rec.m_r;
-                localBool = Module1.RecCopyFrom(localCQbRec, localCQbRec2);
+                result = Module1.RecCopyFrom(m_r, rec.m_r);
             }
             else
             {
-                localBool = false;
+                result = false;
             }
-            return localBool;
+            return result;
         }
 
         /// <summary>
@@ -220,16 +206,12 @@ namespace Qbase
 
         private unsafe void FreeNative()
         {
-            CQbRec* localCQbRec1;
-            CQbRec* localCQbRec2;
-            localCQbRec1 = m_r;
-            if (localCQbRec1 != null)
+            if (m_r != null)
             {
-                localCQbRec2 = localCQbRec1;
                 // RecRelease runs before the memory is released. m_r is nulled so a second Dispose
                 // does nothing.
-                Module1.RecRelease(localCQbRec2);
-                Module1.delete((void*)localCQbRec2);
+                Module1.RecRelease(m_r);
+                Module1.delete(m_r);
                 m_r = null;
             }
         }
