@@ -43,7 +43,7 @@ internal partial class Module1 {
 
     [System.Security.SecurityCritical]
     internal static unsafe void RunLoadSteps(
-        ModuleSupport.LanguageSupport* a)
+        ModuleSupport.LanguageSupport* languageSupport)
     {
         ResetInitialized();
         ResetUnloadStarted();
@@ -56,15 +56,15 @@ internal partial class Module1 {
         if (isDefaultDomain)
         {
             defaultDomainProgress = ModuleSupport.Progress.State.Started;
-            InitializeDefaultDomain(a);
+            InitializeDefaultDomain(languageSupport);
             defaultDomainProgress = ModuleSupport.Progress.State.Completed;
         }
-        StringHandleSet((StringHandle*)a, "The C++ module failed to load during appdomain initialization.\n");
+        StringHandleSet((StringHandle*)languageSupport, "The C++ module failed to load during appdomain initialization.\n");
         appDomainProgress = ModuleSupport.Progress.State.Started;
         _initatexit_app_domain();
         appDomainProgress = ModuleSupport.Progress.State.Completed;
         initialized = 1;
-        RegisterUnload(a);
+        RegisterUnload(languageSupport);
     }
 
     /// <summary>

@@ -451,20 +451,20 @@ internal partial class Module1 {
 
     [System.Security.SecurityCritical]
     internal static unsafe void InitializeDefaultDomain(
-        ModuleSupport.LanguageSupport* a)
+        ModuleSupport.LanguageSupport* languageSupport)
     {
         // The message is stored before InitializeProcess runs. If InitializeProcess throws, Load's
         // catch reads this text back through StringHandleGet.
-        StringHandleSet((StringHandle*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        StringHandleSet((StringHandle*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         InitializeProcess();
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
     internal static unsafe void RegisterUnload(
-        ModuleSupport.LanguageSupport* a)
+        ModuleSupport.LanguageSupport* languageSupport)
     {
-        StringHandleSet((StringHandle*)a, "The C++ module failed to load during registration for the unload events.\n");
+        StringHandleSet((StringHandle*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
         // DomainUnload is registered to run when the module is unloaded.
         AddUnloadHandler(new System.EventHandler(DomainUnload));
     }
@@ -520,7 +520,7 @@ internal partial class Module1 {
     [System.Diagnostics.DebuggerStepThrough]
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
     internal static unsafe void CleanupFailedLoad(
-        ModuleSupport.LanguageSupport* a,
+        ModuleSupport.LanguageSupport* languageSupport,
         System.Exception innerException)
     {
         // Any exception thrown during cleanup is passed to ThrowNestedModuleLoadException with the
@@ -546,30 +546,30 @@ internal partial class Module1 {
 
     [System.Security.SecurityCritical]
     internal static unsafe ModuleSupport.LanguageSupport* LanguageSupportInit(
-        ModuleSupport.LanguageSupport* a)
+        ModuleSupport.LanguageSupport* languageSupport)
     {
-        StringHandleInit((StringHandle*)a);
-        return a;
+        StringHandleInit((StringHandle*)languageSupport);
+        return languageSupport;
     }
 
     [System.Security.SecurityCritical]
     internal static unsafe void LanguageSupportFree(
-        ModuleSupport.LanguageSupport* a)
+        ModuleSupport.LanguageSupport* languageSupport)
     {
-        StringHandleFree((StringHandle*)a);
+        StringHandleFree((StringHandle*)languageSupport);
     }
 
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
     internal static unsafe void Load(
-        ModuleSupport.LanguageSupport* a)
+        ModuleSupport.LanguageSupport* languageSupport)
     {
         bool counted = false;
         System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            StringHandleSet((StringHandle*)a, "The C++ module failed to load.\n");
+            StringHandleSet((StringHandle*)languageSupport, "The C++ module failed to load.\n");
             // The increment sits in a finally block. On .NET Framework a thread abort cannot
             // interrupt it, so domainCount and counted change together. The catch blocks undo the
             // count only when it was actually taken.
@@ -582,69 +582,69 @@ internal partial class Module1 {
                 System.Threading.Interlocked.Increment(ref domainCount);
                 counted = true;
             }
-            RunLoadSteps(a);
+            RunLoadSteps(languageSupport);
         }
         catch (System.Exception loadException)
         {
             if (counted)
             {
-                CleanupFailedLoad(a, loadException);
+                CleanupFailedLoad(languageSupport, loadException);
             }
             // ThrowModuleLoadException always throws. The message is whichever one StringHandleSet
             // stored last, naming the step that failed.
-            ThrowModuleLoadException(StringHandleGet((StringHandle*)a), loadException);
+            ThrowModuleLoadException(StringHandleGet((StringHandle*)languageSupport), loadException);
         }
         catch
         {
             if (counted)
             {
-                CleanupFailedLoad(a, null);
+                CleanupFailedLoad(languageSupport, null);
             }
-            ThrowModuleLoadException(StringHandleGet((StringHandle*)a), null);
+            ThrowModuleLoadException(StringHandleGet((StringHandle*)languageSupport), null);
         }
     }
 
     [System.Security.SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe StringHandle* StringHandleInit(
-        StringHandle* a)
+        StringHandle* slot)
     {
-        // The handle starts with a null target. Its value is kept in the first 8 bytes of a, where
-        // StringHandleFree, StringHandleSet and StringHandleGet read it back.
+        // The handle starts with a null target. Its value is kept in the first 8 bytes of slot,
+        // where StringHandleFree, StringHandleSet and StringHandleGet read it back.
         System.IntPtr handle = (System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(null);
-        *(long*)a = (long)handle.ToPointer();
-        return a;
+        *(long*)slot = (long)handle.ToPointer();
+        return slot;
     }
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe void StringHandleFree(
-        StringHandle* a)
+        StringHandle* slot)
     {
-        System.IntPtr source = new System.IntPtr(*(long*)a);
+        System.IntPtr source = new System.IntPtr(*(long*)slot);
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)source;
         // The slot is zeroed after Free so the freed handle value is not left in it.
         handle.Free();
-        *(long*)a = 0L;
+        *(long*)slot = 0L;
     }
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe StringHandle* StringHandleSet(
-        StringHandle* a,
-        string t)
+        StringHandle* slot,
+        string text)
     {
-        System.IntPtr value = new System.IntPtr(*(long*)a);
+        System.IntPtr value = new System.IntPtr(*(long*)slot);
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)value;
-        handle.Target = t;
-        return a;
+        handle.Target = text;
+        return slot;
     }
 
     [System.Security.SecuritySafeCritical]
     internal static unsafe string StringHandleGet(
-        StringHandle* a)
+        StringHandle* slot)
     {
-        System.IntPtr value = new System.IntPtr(*(long*)a);
+        System.IntPtr value = new System.IntPtr(*(long*)slot);
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)value;
         return (string)handle.Target;
     }
